@@ -1,0 +1,9 @@
+namespace nsSocketClient
+{
+    /// <summary>
+    /// This CommEventArgs is resolved by name here, not qualified with nsCommEventArgs like the
+    /// server delegate.
+    /// </summary>
+    public delegate void MyCommunicationEventHandler(object sender,CommEventArgs e);
+    
+}
