@@ -1,3 +1,4 @@
+using nsCommEventArgs;
 namespace nsSocketClient
 {
     /// <summary>
