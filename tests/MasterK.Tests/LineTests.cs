@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using nsMaster_K_Clasic;
+using nsMaster_K_Cnet;
+using nsWinSerial;
+using Xunit;
+
+namespace MasterK.Tests
+{
+    /// <summary>
+    /// Each job of both protocols through a real WinSerial, with the PLC stand-in at the far end.
+    /// </summary>
+    [Collection("Line")]
+    public class LineTests
+    {
+        private readonly LineFixture m_Line;
+
+        public LineTests(LineFixture line)
+        {
+            m_Line = line;
+            m_Line.Titles.Clear();
+        }
+
+        [Fact]
+        public void Cnet_consecutive_words_come_back_as_one_block()
+        {
+            string[] szResponse = new string[1];
+            Assert.Equal(0, m_Line.Run(() => Cnet_Frame.Write_Word_Data_Continue(m_Line.Port, "D", "0000", new[] { "1234", "ABCD", "0007" }, 3)));
+            Assert.Equal(1, m_Line.Run(() => Cnet_Frame.Read_Word_Data_Continue(m_Line.Port, "D", "0000", 3, ref szResponse)));
+            Assert.Equal("1234ABCD0007", szResponse[0]);
+        }
+
+        [Fact]
+        public void Cnet_scattered_words_come_back_per_address()
+        {
+            string[] szAddress = { "0100", "0105" };
+            string[] szResponse = new string[2];
+            Assert.Equal(0, m_Line.Run(() => Cnet_Frame.Write_Word_Data_Block(m_Line.Port, "D", szAddress, new[] { "BEEF", "0042" }, 2)));
+            Assert.Equal(2, m_Line.Run(() => Cnet_Frame.Read_Word_Data_Block(m_Line.Port, "D", szAddress, ref szResponse, 2)));
+            Assert.Equal(new[] { "BEEF", "0042" }, szResponse);
+        }
+
+        [Fact]
+        public void Cnet_bit_comes_back()
+        {
+            string szResponse = "";
+            Assert.Equal(0, m_Line.Run(() => Cnet_Frame.Write_Bit_Data(m_Line.Port, "M", "0015", "01")));
+            Assert.Equal(1, m_Line.Run(() => Cnet_Frame.Read_Bit_Data(m_Line.Port, "M", "0015", ref szResponse)));
+            Assert.Equal("01", szResponse);
+        }
+
+        [Fact]
+        public void Master_K_words_come_back()
+        {
+            string[] szResponse = new string[2];
+            Assert.Equal(0, m_Line.Run(() => Master_K.Write_Word_Data(m_Line.Port, "D", "0200", new[] { "1234", "ABCD" }, 2, "N")));
+            Assert.Equal(2, m_Line.Run(() => Master_K.Read_Word_Data(m_Line.Port, "D", "0200", ref szResponse, 2, "N")));
+            Assert.Equal(new[] { "1234", "ABCD" }, szResponse);
+        }
+
+        [Fact]
+        public void Master_K_bits_are_those_of_a_written_word()
+        {
+            string[] szResponse = new string[16];
+            Assert.Equal(0, m_Line.Run(() => Master_K.Write_Word_Data(m_Line.Port, "K", "0003", new[] { "8005" }, 1, "N")));
+            Assert.Equal(16, m_Line.Run(() => Master_K.Read_Bit_Data(m_Line.Port, "K", "0030", ref szResponse, 16, "N")));
+            Assert.Equal("1010000000000001", string.Concat(szResponse));
+        }
+
+        [Fact]
+        public void Refused_request_goes_out_three_times_then_is_boxed_and_logged()
+        {
+            string[] szResponse = new string[1];
+            Func<string, string[]> newLines = Logged();
+
+            Assert.Equal(-1, m_Line.Run(() => Cnet_Frame.Read_Word_Data_Block(m_Line.Port, "Z", new[] { "0100" }, ref szResponse, 1, "Y")));
+            Assert.Equal(-1, m_Line.Run(() => Master_K.Read_Word_Data(m_Line.Port, "Z", "0200", ref szResponse, 1, "Y")));
+
+            Assert.Equal(new[] { "Read_Word_Data_Block", "Read_Word_Data" }, m_Line.Titles);
+            AssertRetried(newLines("Cnet"), "\u000500RSS0107%ZW0100\u0004", "\u001500RSS1132\u0003");
+            AssertRetried(newLines("Clasic"), "\u000500RZ020001\u0004", "\u001500R1132\u0003");
+        }
+
+        [Fact]
+        public void Closed_port_or_silent_line_is_boxed_and_gives_minus_one()
+        {
+            string szResponse = "";
+            WinSerial closed = new WinSerial("/dev/null", 9600);
+
+            Assert.Equal(-1, m_Line.Run(() => Cnet_Frame.Read_Bit_Data(closed, "M", "0015", ref szResponse)));
+            Assert.Equal(-1, m_Line.Run(() => Master_K.Write_Word_Data(m_Line.Silent, "D", "0000", new[] { "0001" }, 1, "N")));
+            Assert.Equal(new[] { "Read_Bit_Data", "Write_Word_Data" }, m_Line.Titles);
+        }
+
+        /// <summary>
+        /// Gives, per log name, the lines written since this call.
+        /// </summary>
+        private static Func<string, string[]> Logged()
+        {
+            Func<string, string[]> read = szName =>
+            {
+                string szFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", szName + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+                return File.Exists(szFile) ? File.ReadAllLines(szFile) : new string[0];
+            };
+            int nCnet = read("Cnet").Length, nClasic = read("Clasic").Length;
+            return szName => read(szName).Skip(szName == "Cnet" ? nCnet : nClasic).ToArray();
+        }
+
+        private static void AssertRetried(string[] szLines, string szSent, string szNak)
+        {
+            Assert.Equal(6, szLines.Length);
+            for (int i = 0; i < 6; i++) Assert.EndsWith(i % 2 == 0 ? szSent : szNak, szLines[i]);
+        }
+    }
+}
