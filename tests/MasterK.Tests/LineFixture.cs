@@ -27,9 +27,9 @@ namespace MasterK.Tests
             Directory.CreateDirectory(m_szDir);
             m_Plc = new Plc(Line("plc", "pc"));
             m_Plc.Start();
+            Line("nobody", "silent");
             Port = new WinSerial(Path.Combine(m_szDir, "pc"), 9600);
             Silent = new WinSerial(Path.Combine(m_szDir, "silent"), 9600);
-            Line("nobody", "silent");
             Assert.Equal(0, Port.Open());
             Assert.Equal(0, Silent.Open());
         }

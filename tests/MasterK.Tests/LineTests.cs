@@ -72,14 +72,14 @@ namespace MasterK.Tests
         public void Refused_request_goes_out_three_times_then_is_boxed_and_logged()
         {
             string[] szResponse = new string[1];
-            Func<string, string[]> newLines = Logged();
+            int nCnet = LogLines("Cnet").Length, nClasic = LogLines("Clasic").Length;
 
             Assert.Equal(-1, m_Line.Run(() => Cnet_Frame.Read_Word_Data_Block(m_Line.Port, "Z", new[] { "0100" }, ref szResponse, 1, "Y")));
             Assert.Equal(-1, m_Line.Run(() => Master_K.Read_Word_Data(m_Line.Port, "Z", "0200", ref szResponse, 1, "Y")));
 
             Assert.Equal(new[] { "Read_Word_Data_Block", "Read_Word_Data" }, m_Line.Titles);
-            AssertRetried(newLines("Cnet"), "\u000500RSS0107%ZW0100\u0004", "\u001500RSS1132\u0003");
-            AssertRetried(newLines("Clasic"), "\u000500RZ020001\u0004", "\u001500R1132\u0003");
+            AssertRetried(LogLines("Cnet").Skip(nCnet).ToArray(), "\u000500RSS0107%ZW0100\u0004", "\u001500RSS1132\u0003");
+            AssertRetried(LogLines("Clasic").Skip(nClasic).ToArray(), "\u000500RZ020001\u0004", "\u001500R1132\u0003");
         }
 
         [Fact]
@@ -93,18 +93,10 @@ namespace MasterK.Tests
             Assert.Equal(new[] { "Read_Bit_Data", "Write_Word_Data" }, m_Line.Titles);
         }
 
-        /// <summary>
-        /// Gives, per log name, the lines written since this call.
-        /// </summary>
-        private static Func<string, string[]> Logged()
+        private static string[] LogLines(string szName)
         {
-            Func<string, string[]> read = szName =>
-            {
-                string szFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", szName + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
-                return File.Exists(szFile) ? File.ReadAllLines(szFile) : new string[0];
-            };
-            int nCnet = read("Cnet").Length, nClasic = read("Clasic").Length;
-            return szName => read(szName).Skip(szName == "Cnet" ? nCnet : nClasic).ToArray();
+            string szFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log", szName + "_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            return File.Exists(szFile) ? File.ReadAllLines(szFile) : new string[0];
         }
 
         private static void AssertRetried(string[] szLines, string szSent, string szNak)
