@@ -404,12 +404,12 @@ namespace nsMaster_K_Clasic
                 Format_PLC.COMMAND = szDFW.DATA_TYPE;
                 Format_PLC.COMMAND_TYPE = szDFW.DEVICE_TYPE;
                 Format_PLC.ADDRESS = szDFW.DEVICE_NO;
-                // The length is parsed back from its decimal text and reformatted to two digits; a
-                // non-numeric value throws here.
+                // The length is parsed back from its decimal text and reformatted to two hex digits,
+                // as the read count is; a non-numeric value throws here.
                 blk_qty = int.Parse(szDFW.WRITE_DATA_LEN);
-                // Block count goes between address and data; 5 becomes "05" and values above 99
+                // Block count goes between address and data; 10 becomes "0A" and values above 255
                 // grow to three digits.
-                Format_PLC.BLOCK_QTY = blk_qty.ToString("00");
+                Format_PLC.BLOCK_QTY = blk_qty.ToString("X2");
                 Format_PLC.DATA = szDFW.WRITE_DATA;
                 Format_PLC.TAIL = System.Text.Encoding.ASCII.GetString(szTAIL, 0, 1);
 

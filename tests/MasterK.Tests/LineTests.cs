@@ -22,6 +22,9 @@ namespace MasterK.Tests
             m_Line.Titles.Clear();
         }
 
+        /// <summary>Ten words, so that counts and lengths are past nine and differ in hex.</summary>
+        private static readonly string[] TEN_WORDS = { "1234", "ABCD", "0007", "0001", "0002", "0003", "0004", "0005", "0006", "FFFF" };
+
         [Fact]
         public void Cnet_consecutive_words_come_back_as_one_block()
         {
@@ -53,10 +56,10 @@ namespace MasterK.Tests
         [Fact]
         public void Master_K_words_come_back()
         {
-            string[] szResponse = new string[2];
-            Assert.Equal(0, m_Line.Run(() => Master_K.Write_Word_Data(m_Line.Port, "D", "0200", new[] { "1234", "ABCD" }, 2, "N")));
-            Assert.Equal(2, m_Line.Run(() => Master_K.Read_Word_Data(m_Line.Port, "D", "0200", ref szResponse, 2, "N")));
-            Assert.Equal(new[] { "1234", "ABCD" }, szResponse);
+            string[] szResponse = new string[10];
+            Assert.Equal(0, m_Line.Run(() => Master_K.Write_Word_Data(m_Line.Port, "D", "0200", TEN_WORDS, 10, "N")));
+            Assert.Equal(10, m_Line.Run(() => Master_K.Read_Word_Data(m_Line.Port, "D", "0200", ref szResponse, 10, "N")));
+            Assert.Equal(TEN_WORDS, szResponse);
         }
 
         [Fact]
