@@ -508,9 +508,9 @@ namespace nsMaster_K_Cnet
                     }
                 } while (szReadStr[0] == 0x15);
 
-                // A continuous reply is parsed with the block parser, so each value comes back as
-                // one block element.
-                arrResponse = Response_RSS(szReadStr);
+                // A continuous reply is parsed with the continuous parser, so each of the nCount
+                // words comes back as its own element.
+                arrResponse = Response_RSB(szReadStr, nCount);
                 for (int i = 0; i < arrResponse.Length; i++)
                 {
                     szResponse[i] = arrResponse[i];
@@ -827,20 +827,20 @@ namespace nsMaster_K_Cnet
             try
             {
                 string[] szRet = new string[1];
-                // 0x06 is ASCII ACK. The reply has one count field and one length field, then
-                // nReadQty values, each nLen * 2 characters wide.
+                // 0x06 is ASCII ACK. The reply has one count field and one hex length field, the
+                // bytes of all nReadQty values, then the values, each nLen * 2 characters wide.
                 if (szReadStr[0] == 0x06)
                 {
                     int nIndex = 6;
                     int nCount = Int32.Parse(szReadStr.Substring(nIndex, 2));
                     nIndex += 2;
-                    int nLen = Int32.Parse(szReadStr.Substring(nIndex, 2));
+                    int nLen = Convert.ToInt32(szReadStr.Substring(nIndex, 2), 16) / nReadQty;
                     nIndex += 2;
                     szRet = new string[nReadQty];
                     for (int i = 0; i < nReadQty; i++)
                     {
                         szRet[i] = szReadStr.Substring(nIndex, nLen * 2);
-                        nIndex += nLen + 2;
+                        nIndex += nLen * 2;
                     }
                 }
                 else

@@ -229,8 +229,8 @@ namespace nsMaster_K_Cnet
                 write.DEVICE_TYPE = szDeviceType;
                 write.DATA_TYPE = DATA_TYPE.WORD;
                 write.DEVICE_NO = szAddress;
-                // Count here is decimal with two digits, while the continuous read count is hex.
-                write.WRITE_DATA_COUNT = nCount.ToString("00");
+                // Count here is two hex digits, like the continuous read count.
+                write.WRITE_DATA_COUNT = string.Format("{0:X2}", nCount);
 
                 // szWriteData must hold at least nCount items or an index exception is raised;
                 // with nCount zero WRITE_DATA stays null.

@@ -26,12 +26,12 @@ namespace MasterK.Tests
         private static readonly string[] TEN_WORDS = { "1234", "ABCD", "0007", "0001", "0002", "0003", "0004", "0005", "0006", "FFFF" };
 
         [Fact]
-        public void Cnet_consecutive_words_come_back_as_one_block()
+        public void Cnet_consecutive_words_come_back_one_per_word()
         {
-            string[] szResponse = new string[1];
-            Assert.Equal(0, m_Line.Run(() => Cnet_Frame.Write_Word_Data_Continue(m_Line.Port, "D", "0000", new[] { "1234", "ABCD", "0007" }, 3)));
-            Assert.Equal(1, m_Line.Run(() => Cnet_Frame.Read_Word_Data_Continue(m_Line.Port, "D", "0000", 3, ref szResponse)));
-            Assert.Equal("1234ABCD0007", szResponse[0]);
+            string[] szResponse = new string[10];
+            Assert.Equal(0, m_Line.Run(() => Cnet_Frame.Write_Word_Data_Continue(m_Line.Port, "D", "0000", TEN_WORDS, 10)));
+            Assert.Equal(10, m_Line.Run(() => Cnet_Frame.Read_Word_Data_Continue(m_Line.Port, "D", "0000", 10, ref szResponse)));
+            Assert.Equal(TEN_WORDS, szResponse);
         }
 
         [Fact]
