@@ -75,10 +75,7 @@ namespace nsMaster_K_Clasic
                 do
                 {
                     //Send
-                    Data_Format_Master_K.WRITE szDataFormat;
-                    szDataFormat = new Data_Format_Master_K.WRITE();
-
-                    szDataFormat = Data_Format_Master_K.MAKE_WRITE_WORD_DATA(szDeviceType, szAddress, szValues, nWriteData_Len);
+                    Data_Format_Master_K.WRITE szDataFormat = Data_Format_Master_K.MAKE_WRITE_WORD_DATA(szDeviceType, szAddress, szValues, nWriteData_Len);
                     szSndMsg = MAKE_WRITE("00", szDataFormat);
                     if (szLog == "Y") nsClientLog.Log.LogWrite("Clasic", szSndMsg);
 
@@ -100,7 +97,7 @@ namespace nsMaster_K_Clasic
                     // 0x15 marks a refused request; the frame is rebuilt and resent until
                     // MAX_RETRY refusals in a row, then the error code is shown. An empty reply
                     // throws here and ends in the catch.
-                    if (szRcvMsg[0] == (char)0x15)
+                    if (szRcvMsg[0] == 0x15)
                     {
                         nRetry++;
                         // With MAX_RETRY = 3 the request goes out at most three times.
@@ -111,7 +108,7 @@ namespace nsMaster_K_Clasic
                             return -1;
                         }
                     }
-                } while (szRcvMsg[0] == (char)0x15);
+                } while (szRcvMsg[0] == 0x15);
 
 
 
@@ -148,10 +145,7 @@ namespace nsMaster_K_Clasic
                 do
                 {
                     //Send
-                    Data_Format_Master_K.READ szDataFormat;
-                    szDataFormat = new Data_Format_Master_K.READ();
-
-                    szDataFormat = Data_Format_Master_K.MAKE_READ_Bit_DATA(szDeviceType, szAddress, nReadBit_Len);
+                    Data_Format_Master_K.READ szDataFormat = Data_Format_Master_K.MAKE_READ_Bit_DATA(szDeviceType, szAddress, nReadBit_Len);
                     szSndMsg = MAKE_READ("00", szDataFormat);
                     if (szLog == "Y") nsClientLog.Log.LogWrite("Clasic", szSndMsg);
 
@@ -170,7 +164,7 @@ namespace nsMaster_K_Clasic
 
                     if (szLog == "Y") nsClientLog.Log.LogWrite("Clasic", szRcvMsg);
 
-                    if (szRcvMsg[0] == (char)0x15)
+                    if (szRcvMsg[0] == 0x15)
                     {
                         nRetry++;
                         if (nRetry >= MAX_RETRY)
@@ -180,7 +174,7 @@ namespace nsMaster_K_Clasic
                             return -1;
                         }
                     }
-                } while (szRcvMsg[0] == (char)0x15);
+                } while (szRcvMsg[0] == 0x15);
 
                 // The reply is parsed after the loop, so only a non-refused reply fills
                 // szResponse.
@@ -226,10 +220,7 @@ namespace nsMaster_K_Clasic
                 do
                 {
                     //Send
-                    Data_Format_Master_K.READ szDataFormat;
-                    szDataFormat = new Data_Format_Master_K.READ();
-
-                    szDataFormat = Data_Format_Master_K.MAKE_READ_WORD_DATA(szDeviceType, szAddress, nReadData_Len);
+                    Data_Format_Master_K.READ szDataFormat = Data_Format_Master_K.MAKE_READ_WORD_DATA(szDeviceType, szAddress, nReadData_Len);
                     szSndMsg = MAKE_READ("00", szDataFormat);
                     if (szLog == "Y") nsClientLog.Log.LogWrite("Clasic", szSndMsg);
 
@@ -248,7 +239,7 @@ namespace nsMaster_K_Clasic
 
                     if (szLog == "Y") nsClientLog.Log.LogWrite("Clasic", szRcvMsg);
 
-                    if (szRcvMsg[0] == (char)0x15)
+                    if (szRcvMsg[0] == 0x15)
                     {
                         nRetry++;
                         if (nRetry >= MAX_RETRY)
@@ -258,7 +249,7 @@ namespace nsMaster_K_Clasic
                             return -1;
                         }
                     }
-                } while (szRcvMsg[0] == (char)0x15);
+                } while (szRcvMsg[0] == 0x15);
 
                 szErrorCode = Response_Read(szRcvMsg);
                 for (i = 0; i < szErrorCode.Length; i++)
@@ -291,7 +282,7 @@ namespace nsMaster_K_Clasic
                 string[] szResponse = new string[1];
                 // A reply starting with 0x06 carries data; anything else is parsed as an error
                 // reply.
-                if (szReadStr[0] == (char)0x06)
+                if (szReadStr[0] == 0x06)
                 {
                     int i_pos = 4;              //Start Position
                     int data_size = 0;          //Data Size
