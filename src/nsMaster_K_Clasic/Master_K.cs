@@ -136,7 +136,7 @@ namespace nsMaster_K_Clasic
             try
             {
                 int i;
-                string[] szErrorCode = new string[0];
+                string[] szResult = new string[0];
                 string szSndMsg = "";
                 string szRcvMsg = "";
                 int nRetry = 0;
@@ -169,8 +169,8 @@ namespace nsMaster_K_Clasic
                         nRetry++;
                         if (nRetry >= MAX_RETRY)
                         {
-                            szErrorCode = Response_Read(szRcvMsg);
-                            UsrFunction.MessageBoxErr("PLC에서 NAK가 수신되었습니다." + "\r\n" + "오류내용 " + szErrorCode[0], "Read_Bit_Data");
+                            szResult = Response_Read(szRcvMsg);
+                            UsrFunction.MessageBoxErr("PLC에서 NAK가 수신되었습니다." + "\r\n" + "오류내용 " + szResult[0], "Read_Bit_Data");
                             return -1;
                         }
                     }
@@ -178,18 +178,18 @@ namespace nsMaster_K_Clasic
 
                 // The reply is parsed after the loop, so only a non-refused reply fills
                 // szResponse.
-                szErrorCode = Response_Read(szRcvMsg);
+                szResult = Response_Read(szRcvMsg);
                 // The caller's array must hold at least as many slots as the reply yields values,
                 // or the copy throws and -1 is returned.
-                for (i = 0; i < szErrorCode.Length; i++)
+                for (i = 0; i < szResult.Length; i++)
                 {
-                    szResponse[i] = szErrorCode[i];
+                    szResponse[i] = szResult[i];
                 }
 
 
                 // The return is the number of values copied, which can differ from nReadBit_Len if
                 // the reply length differs.
-                return szErrorCode.Length;
+                return szResult.Length;
 
             }
             catch (Exception ex)
@@ -211,7 +211,7 @@ namespace nsMaster_K_Clasic
             try
             {
                 int i;
-                string[] szErrorCode = new string[0];
+                string[] szResult = new string[0];
                 string szSndMsg = "";
                 string szRcvMsg = "";
                 int nRetry = 0;
@@ -244,20 +244,20 @@ namespace nsMaster_K_Clasic
                         nRetry++;
                         if (nRetry >= MAX_RETRY)
                         {
-                            szErrorCode = Response_Read(szRcvMsg);
-                            UsrFunction.MessageBoxErr("PLC에서 NAK가 수신되었습니다." + "\r\n" + "오류내용 " + szErrorCode[0], "Read_Word_Data");
+                            szResult = Response_Read(szRcvMsg);
+                            UsrFunction.MessageBoxErr("PLC에서 NAK가 수신되었습니다." + "\r\n" + "오류내용 " + szResult[0], "Read_Word_Data");
                             return -1;
                         }
                     }
                 } while (szRcvMsg[0] == 0x15);
 
-                szErrorCode = Response_Read(szRcvMsg);
-                for (i = 0; i < szErrorCode.Length; i++)
+                szResult = Response_Read(szRcvMsg);
+                for (i = 0; i < szResult.Length; i++)
                 {
-                    szResponse[i] = szErrorCode[i];
+                    szResponse[i] = szResult[i];
                 }
 
-                return szErrorCode.Length;
+                return szResult.Length;
             }
             catch (Exception ex)
             {
@@ -300,9 +300,9 @@ namespace nsMaster_K_Clasic
                     string data = szReadStr.Substring(i_pos, szReadStr.Length - 4 - 1);
                     // Integer division drops any trailing characters that do not fill a whole
                     // item, so a partial word at the end is never returned.
-                    int sz = data.Length / data_size;                                                   // Array Size
-                    szResponse = new string[sz];
-                    for (int i = 0; i < sz; i++)
+                    int nSize = data.Length / data_size;                                                   // Array Size
+                    szResponse = new string[nSize];
+                    for (int i = 0; i < nSize; i++)
                     {
                         szResponse[i] = szReadStr.Substring(i_pos, data_size);
                         i_pos += data_size;
