@@ -79,9 +79,8 @@ namespace nsMaster_K_Cnet
 
                 // DEVICE_LEN counts START, device type, data type and address in decimal, e.g.
                 // "%"+"M"+"X"+"0010" gives "07".
-                string sztmp = (read.START.Length + read.DEVICE_TYPE.Length
+                read.DEVICE_LEN = (read.START.Length + read.DEVICE_TYPE.Length
                 + read.DATA_TYPE.Length + read.DEVICE_NO.Length + read.READ_DATA_QTY.Length).ToString("00");
-                read.DEVICE_LEN = sztmp;
 
                 return read;
             }
@@ -106,9 +105,8 @@ namespace nsMaster_K_Cnet
                 read.DEVICE_NO = szAddress;
                 read.READ_DATA_QTY = "";
 
-                string sztmp = (read.START.Length + read.DEVICE_TYPE.Length
+                read.DEVICE_LEN = (read.START.Length + read.DEVICE_TYPE.Length
                 + read.DATA_TYPE.Length + read.DEVICE_NO.Length + read.READ_DATA_QTY.Length).ToString("00");
-                read.DEVICE_LEN = sztmp;
 
                 return read;
             }
@@ -144,9 +142,7 @@ namespace nsMaster_K_Cnet
                 int nLen = read.START.Length + read.DEVICE_TYPE.Length
                   + read.DATA_TYPE.Length + read.DEVICE_NO.Length;
 
-                string szLen = string.Format("{0:X2}", nLen);
-               
-                read.DEVICE_LEN = szLen;
+                read.DEVICE_LEN = string.Format("{0:X2}", nLen);
 
                 return read;
             }
@@ -175,9 +171,7 @@ namespace nsMaster_K_Cnet
 
                 // Hex length again; the word write below uses decimal, so the two only agree below
                 // ten.
-                string szLen = string.Format("{0:X2}", nLen);
-
-                write.DEVICE_LEN = szLen;
+                write.DEVICE_LEN = string.Format("{0:X2}", nLen);
                 return write;
             }
             catch (Exception ex)
