@@ -613,13 +613,13 @@ namespace nsMaster_K_Cnet
                 string szData = "";
                 // Each block is laid out as length, start, device type, data type, then device
                 // number, in that order. The controller reads the fields by position.
-                foreach (Data_Format_Cnet.READ an in szDFR)
+                foreach (Data_Format_Cnet.READ dfr in szDFR)
                 {
-                    szData += an.DEVICE_LEN;
-                    szData += an.START;
-                    szData += an.DEVICE_TYPE;
-                    szData += an.DATA_TYPE;
-                    szData += an.DEVICE_NO;
+                    szData += dfr.DEVICE_LEN;
+                    szData += dfr.START;
+                    szData += dfr.DEVICE_TYPE;
+                    szData += dfr.DATA_TYPE;
+                    szData += dfr.DEVICE_NO;
                 }
                 structFrame.DATA = szData;
                 structFrame.TAIL = Encoding.ASCII.GetString(szT, 0, 1);
@@ -701,14 +701,14 @@ namespace nsMaster_K_Cnet
                 structFrame.COMMAND_TYPE = COMMAND_TYPE.EACH;
                 structFrame.BLOCK_QTY = nBlockQty.ToString("00");
                 string szData = "";
-                foreach (Data_Format_Cnet.WRITE an in szDFW)
+                foreach (Data_Format_Cnet.WRITE dfw in szDFW)
                 {
-                    szData += an.DEVICE_LEN;
-                    szData += an.START;
-                    szData += an.DEVICE_TYPE;
-                    szData += an.DATA_TYPE;
-                    szData += an.DEVICE_NO;
-                    szData += an.WRITE_DATA;
+                    szData += dfw.DEVICE_LEN;
+                    szData += dfw.START;
+                    szData += dfw.DEVICE_TYPE;
+                    szData += dfw.DATA_TYPE;
+                    szData += dfw.DEVICE_NO;
+                    szData += dfw.WRITE_DATA;
                 }
                 structFrame.DATA = szData;
                 structFrame.TAIL = Encoding.ASCII.GetString(szT, 0, 1);
