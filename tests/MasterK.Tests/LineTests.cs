@@ -9,7 +9,7 @@ using Xunit;
 namespace MasterK.Tests
 {
     /// <summary>
-    /// Each job of both protocols through a real WinSerial, with the PLC stand-in at the far end.
+    /// Each call of both protocols through a real WinSerial, with the PLC stand-in at the far end.
     /// </summary>
     [Collection("Line")]
     public class LineTests
